@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// It declares no members, so adding it changes no behaviour.
+/// </summary>
+public class ParticleSystemAutoDeactivate : MonoBehaviour {
+}

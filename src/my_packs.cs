@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "MY_PACKS", menuName = "", order = 1)]
+public class MY_PACKS : ScriptableObject {
+    public List<CLASS_PACKS> packs;
+}
+
+[System.Serializable]
+public class CLASS_SECTIONS {
+    public int seq;
+    public string name;
+}
