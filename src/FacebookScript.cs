@@ -215,7 +215,7 @@ public class FacebookScript : MonoBehaviour
         }
         loadingPanel.SetActive(false);
 
-        if (GameControlScript.instance.dialogs[8].activeInHierarchy)
+        if (GameControlScript.instance.dialogs[8].gameObject.activeInHierarchy)
         {
             GameControlScript.instance.CreateCertificate(-1);
         }
@@ -355,7 +355,7 @@ public class FacebookScript : MonoBehaviour
         url.LoadImageIntoTexture(textFb);
         Rect rec = new Rect(0, 0, textFb.width, textFb.height);
         GameControlScript.instance.profilePic = Sprite.Create(textFb, rec, new Vector2(0, 0), 0.01f);
-        if (GameControlScript.instance.dialogs[8].activeInHierarchy)
+        if (GameControlScript.instance.dialogs[8].gameObject.activeInHierarchy)
         {
             GameControlScript.instance.CreateCertificate(GameControlScript.instance.tempCertiPackId);
         }

@@ -197,7 +197,18 @@ public class LevelManager : MonoBehaviour {
 
     void LateUpdate() { }
 
-    public void OpenPopUp(){}
+    public void OpenPopUp(){
+        if (endPos == Vector3.zero)
+        {
+            endPos = gamePopup.transform.position;
+        }
+        gamePopup.transform.DOKill();
+        gamePopup.transform.position = endPos;
+        gamePopup.SetActive(true);
+        wordPanel.localScale = Vector3.zero;
+        ScaleWordPanel();
+        ShakeMeOpen();
+    }
 
 	public void CompleteEnterInGameModel(){
 
@@ -211,7 +222,7 @@ public class LevelManager : MonoBehaviour {
 	}
 
 	public void ClosePopUp(){
-
+		ShakeMeClose_1();
 	}
 
 	void ShakeMeClose_1() {

@@ -6,8 +6,6 @@ using DG.Tweening;
 using TMPro;
 using System.Linq;
 
-using Firebase.Invites;
-
 public class WordsPanelManager : MonoBehaviour {
 
 	private static WordsPanelManager _instance;
@@ -394,6 +392,12 @@ public class WordsPanelManager : MonoBehaviour {
 	}
 
 	public void GoToNextLevel () {
+		GameControlScript.instance.CloseDialog (2, true, false);
+		if (goWhere == "NML") {
+			GameControlScript.instance.GoToPack ();
+			return;
+		}
+		GameControlScript.instance.PlayLevel (GameControlScript.instance.CURRENT_LEVEL);
 	}
 
     public void word_fonded(string word)

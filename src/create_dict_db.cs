@@ -10,7 +10,7 @@ using UnityEngine.Networking;
 /// </summary>
 public class CREATE_DICT_DB : MonoBehaviour {
 
-    private MY_DICT dict;
+    public MY_DICT dict;
 
 	/// <summary>
 	/// "DATA SAVED" prints as soon as the coroutine starts, before any response has arrived.

@@ -8,6 +8,11 @@ public class MY_DICT : ScriptableObject {
     public List<CLASS_DICT_ETYNOMOLY> etynomoly = new List<CLASS_DICT_ETYNOMOLY>();
 }
 [System.Serializable]
+public class CLASS_DICT_ETYNOMOLY {
+    public int etynomolyIndex;
+    public List<CLASS_DICT_POS> pos = new List<CLASS_DICT_POS>();
+}
+[System.Serializable]
 public class CLASS_DICT_POS { 
     public string pos_name; 
     public List<string> definations = new List<string>(); 

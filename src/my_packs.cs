@@ -7,6 +7,13 @@ public class MY_PACKS : ScriptableObject {
 }
 
 [System.Serializable]
+public class CLASS_PACKS {
+    public int seq;
+    public string name;
+    public List<CLASS_SECTIONS> sections = new List<CLASS_SECTIONS>();
+}
+
+[System.Serializable]
 public class CLASS_SECTIONS {
     public int seq;
     public string name;
