@@ -83,7 +83,10 @@ namespace UnityEngine
 
     public static class Random
     {
-        internal static System.Random rng = new System.Random();
+        /// <summary>Seeded from GAME_SEED (1 where unset), so a scripted run is repeatable.</summary>
+        internal static System.Random rng;
+        internal static void Reset() => rng = new System.Random(int.TryParse(System.Environment.GetEnvironmentVariable("GAME_SEED"), out var seed) ? seed : 1);
+        static Random() => Reset();
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
         public static float value => (float)rng.NextDouble();
