@@ -37,7 +37,7 @@ public static class Program
         switch (words[0])
         {
             case "click":
-                if (!Host.Click(words[1])) result = "no active button " + words[1];
+                if (!Host.Click(words[1], words.Length > 2 ? int.Parse(words[2]) : 1)) result = "no active button " + string.Join(" ", words.Skip(1));
                 break;
             case "drag":
             case "tap":
@@ -65,7 +65,7 @@ public static class Program
                 result = sb.ToString().TrimEnd();
                 break;
             default:
-                return "commands: click NAME, drag T1 T2 ..., tap T, key F8, wait S, show NAME, quit";
+                return "commands: click NAME [N], drag T1 T2 ..., tap T, key F8, wait S, show NAME, quit";
         }
         Host.Run(0.5f);
         return result;
@@ -78,9 +78,11 @@ public static class Program
         var text = t.GetComponent<TMP_Text>()?.text ?? t.GetComponent<Text>()?.text;
         if (!string.IsNullOrEmpty(text)) line.Append(" \"" + text + "\"");
         var sprite = t.GetComponent<Image>()?.sprite ?? t.GetComponent<SpriteRenderer>()?.sprite;
+        if (t.parent?.name == "GemsParent") sprite = t.GetChild(0).GetComponent<SpriteRenderer>().sprite;
         if (sprite != null) line.Append(" [" + sprite.name + "]");
         if (t.GetComponent<Button>() is Button b && !b.interactable) line.Append(" (locked)");
         sb.AppendLine(line.ToString());
+        if (t.parent?.name == "GemsParent") return;
         foreach (Transform c in t)
             if (c.gameObject.activeSelf && c.localScale.x != 0 && c.localScale.y != 0) Show(c, depth + 1, sb);
     }

@@ -310,9 +310,10 @@ public static class Scene
         Tmp("NextLevelText", completed.GetChild(1)); Tmp("TempCompletedText", completed.GetChild(1));
         Btn("btnNextLevel", completed.GetChild(1), () => WordsPanelManager.Instance.GoToNextLevel());
 
-        var bonus = Dialog("Bonus3Dialog", canvas);
+        var parentBonus = Obj("ParentBonus3", canvas).transform;
+        var bonus = Dialog("Bonus3Dialog", parentBonus);
         var slots = bonus.gameObject.AddComponent<MoveHandle>();
-        var parentBonus = Obj("ParentBonus3", bonus.GetChild(1)).transform;
+        parentBonus = bonus.GetChild(1);
         Obj("Icon", Tmp("Text_Bonus3SubHeading", parentBonus).transform);
         slots.slot1 = Obj("Slot1", parentBonus); slots.slot2 = Obj("Slot2", parentBonus); slots.slot3 = Obj("Slot3", parentBonus);
         slots.spin3Button = Btn("btnSpin3", parentBonus, slots.Spin).transform;
