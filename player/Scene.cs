@@ -116,7 +116,7 @@ public static class Scene
         Btn("btnDictionary", hb, () => dict.OpenDictionary("car"), 540, 500);
         Btn("btnInvite", hb, fb.AppInvite, 540, 400);
         fb.UIFBNotLoggedIn = Obj("FBNotLoggedIn", hb, 540, 300);
-        Btn("btnFBLogin", fb.UIFBNotLoggedIn.transform, fb.LogInButton);
+        Btn("btnFBHomeLogin", fb.UIFBNotLoggedIn.transform, fb.LogInButton);
         fb.FB_amount_panel = Tmp("FBAmountPanel", fb.UIFBNotLoggedIn.transform, "+500").gameObject;
         fb.UIFBIsLoggedInShare = Obj("FBShare", hb, 540, 300);
         Btn("btnShare", fb.UIFBIsLoggedInShare.transform, fb.ShareFacebook);
@@ -338,7 +338,8 @@ public static class Scene
         foreach (var f in typeof(SoundMusicButtonControll).GetFields()) f.SetValue(toggles, Img(f.Name, st));
         Btn("btnSound", st, toggles.BSound); Btn("btnMusic", st, toggles.BMusic);
         fb.SettingsLogIn = Obj("SettingsLogIn", st);
-        Btn("btnFBLogout", fb.SettingsLogIn.transform, () => logout.gameObject.SetActive(true));
+        Btn("btnFBLogin", st, fb.LogInButton);
+        Btn("btnFBLogout", st, () => logout.gameObject.SetActive(true));
         Btn("btnSettingsClose", st, () => gc.CloseDialog(6, true, false));
         Btn("btnSettings", canvas, () => settings.gameObject.SetActive(true), 980, 1850);
 

@@ -70,10 +70,11 @@ public class GameControlScript : MonoBehaviour {
     }
 
     /// <summary>
-    /// Once the welcome bonus is taken, the first start on a later UTC day opens the daily bonus.
+    /// Shows the coins. Once the welcome bonus is taken, the first start on a later UTC day opens the daily bonus.
     /// </summary>
     void Start()
     {
+        GameObject.Find("RemainingHints").GetComponent<TMP_Text>().text = REMAINING_HINTS.ToString();
         if (FIRST_LOAD && DateTime.UtcNow.Date > LAST_LOGIN_DATE_TIME.Date)
         {
             LAST_LOGIN_DATE_TIME = DateTime.UtcNow;
