@@ -16,7 +16,10 @@ public static class Program
         while ((line = Console.ReadLine()) != null)
         {
             if (line.Trim() == "quit") break;
-            if (line.Trim() != "") Console.WriteLine(Run(line));
+            if (line.Trim() == "") continue;
+            Console.WriteLine("> " + line.Trim());
+            var shown = Run(line);
+            if (shown != "") Console.WriteLine(shown);
         }
     }
 
