@@ -36,6 +36,16 @@ public class Play
         Program.Start();
     }
 
+    /// <summary>What the run writes to standard output (the engine's log).</summary>
+    public static string Capture(Action run)
+    {
+        var log = new StringWriter();
+        var standard = Console.Out;
+        Console.SetOut(log);
+        try { run(); } finally { Console.SetOut(standard); }
+        return log.ToString();
+    }
+
     public static GameControlScript G => GameControlScript.instance;
     public string Do(params string[] commands) => string.Join("\n", commands.Select(Program.Run));
     public static string Text(string name) => GameObject.Find(name)?.GetComponent<TMP_Text>()?.text ?? GameObject.Find(name)?.GetComponent<UnityEngine.UI.Text>()?.text;
@@ -79,16 +89,19 @@ public class Play
         return Walk(new List<Transform>())?.Select(t => t.name).ToArray();
     }
 
-    /// <summary>Drags the word across the board, replacing the tiles until it can be spelled.</summary>
-    public string Spell(string word)
+    /// <summary>A path that spells the word, replacing the tiles until there is one.</summary>
+    public string[] Ensure(string word)
     {
         for (int i = 0; i < 20; i++)
         {
             var path = PathOf(word);
-            if (path != null) return Do("drag " + string.Join(" ", path));
+            if (path != null) return path;
             GridManager.Instance.replace_tiles();
             Do("wait 1");
         }
         throw new Exception("no path for " + word);
     }
+
+    /// <summary>Drags the word across the board.</summary>
+    public string Spell(string word) => Do("drag " + string.Join(" ", Ensure(word)));
 }

@@ -184,21 +184,16 @@ public class JobTests
     [Fact]
     public void Store()
     {
-        var log = new StringWriter();
         var p = new Play(Play.SaveAt(1, coins: 10));
-        Console.SetOut(log);
-        try
-        {
-            p.Do("click btnStore");
-            Assert.Equal("Not for sale", Play.Text("TextPrice1"));
-            p.Do("click btnBuyCoin1", "click btnBuyNoAds", "wait 3");
-            Assert.Equal(10, Coins);
-            Assert.False(Play.G.BOUGHT_ADS);
-            Assert.Contains("OnPurchaseFailed", log.ToString());
-            p.Do("click btnRestore");
-            Assert.Contains("RestorePurchases FAIL. Not supported on this platform", log.ToString());
-        }
-        finally { Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true }); }
+        var log = Play.Capture(() => p.Do("click btnStore", "click btnBuyCoin1", "click btnBuyNoAds", "wait 3"));
+        Assert.Equal("Not for sale", Play.Text("TextPrice1"));
+        Assert.Equal(10, Coins);
+        Assert.False(Play.G.BOUGHT_ADS);
+        Assert.Contains("OnPurchaseFailed", log);
+        Assert.Contains("RestorePurchases FAIL. Not supported on this platform", Play.Capture(() => p.Do("click btnRestore")));
+        UnityEngine.Purchasing.UnityPurchasing.approvePurchases = true;
+        p.Do("click btnBuyCoin1", "wait 3");
+        Assert.Equal(250, Coins);
     }
 
     [Fact]
@@ -304,9 +299,9 @@ public class JobTests
         Assert.NotEqual(0f, Find("LoadingCircle")?.eulerAngles.z ?? GameObject.Find("Canvas").transform.Find("LoadingPanel/LoadingCircle").eulerAngles.z);
         p.Open(2);
         p.Spell("DOG");
-        Assert.NotEmpty(Host.All<ParticleSystemAutoDestroy>().Where(c => c.gameObject.activeInHierarchy));
+        Assert.Contains(Host.All<ParticleSystemAutoDestroy>(), c => c.gameObject.activeInHierarchy);
         p.Do("wait 2");
-        Assert.Empty(Host.All<ParticleSystemAutoDestroy>().Where(c => c.gameObject.activeInHierarchy));
+        Assert.DoesNotContain(Host.All<ParticleSystemAutoDestroy>(), c => c.gameObject.activeInHierarchy);
         p.Do("click btnVirtualParent");
         Assert.Equal(new[] { false, true, true, false }, Find("VirtualChildren").Cast<Transform>().Select(t => t.gameObject.activeSelf));
         p.Do("click btnVirtualParent");
