@@ -58,7 +58,7 @@ public class JobTests
         Assert.False(rows[1].Find("Sections/Section2/btnSection2").GetComponent<UnityEngine.UI.Button>().interactable);
 
         p.Do("click btnSection1 2");
-        Assert.Equal("11", Play.Text("btnLevel1/Text") ?? Find("SectionLevels").GetChild(0).GetChild(0).GetComponent<TMPro.TMP_Text>().text);
+        Assert.Equal("11", Find("SectionLevels").GetChild(0).GetChild(0).GetComponent<TMPro.TMP_Text>().text);
         var levels = Find("SectionLevels").Cast<Transform>().Select(b => b.GetComponent<UnityEngine.UI.Button>().interactable).ToList();
         Assert.Equal(new[] { true, true, false, false }, levels.Take(4));
     }
@@ -264,7 +264,8 @@ public class JobTests
         Assert.Equal(3, Play.G.CURRENT_LEVEL);
 
         p = new Play(Play.SaveAt(26).Replace("}", ",\"LEVEL_COMPLETED\":true}"));
-        Assert.False(buttons[25] && GameObjectSearcher.Instance.actors[25].GetComponent<UnityEngine.UI.Button>().interactable);
+        Assert.False(GameObjectSearcher.Instance.actors[25].GetComponent<UnityEngine.UI.Button>().interactable);
+        Assert.Equal(Vector3.one, Find("btnNextSection").localScale);
         p.Do("click btnNextSection");
         Assert.True(GameObjectSearcher.Instance.actors[25].GetComponent<UnityEngine.UI.Button>().interactable);
         Assert.True(Find("Page2").gameObject.activeSelf);
@@ -296,7 +297,7 @@ public class JobTests
         var p = new Play(Play.SaveAt(2));
         Assert.Equal(Vector3.zero, Find("IPHONE_X").localScale);
         Assert.Contains("FPS: 60", GUI.Labels);
-        Assert.NotEqual(0f, Find("LoadingCircle")?.eulerAngles.z ?? GameObject.Find("Canvas").transform.Find("LoadingPanel/LoadingCircle").eulerAngles.z);
+        Assert.NotEqual(0f, Find("Canvas").Find("LoadingPanel/LoadingCircle").eulerAngles.z);
         p.Open(2);
         p.Spell("DOG");
         Assert.Contains(Host.All<ParticleSystemAutoDestroy>(), c => c.gameObject.activeInHierarchy);
