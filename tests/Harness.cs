@@ -46,6 +46,7 @@ public class Play
         return log.ToString();
     }
 
+    public static Transform Find(string name) => GameObject.Find(name)?.transform;
     public static GameControlScript G => GameControlScript.instance;
     public string Do(params string[] commands) => string.Join("\n", commands.Select(Program.Run));
     public static string Text(string name) => GameObject.Find(name)?.GetComponent<TMP_Text>()?.text ?? GameObject.Find(name)?.GetComponent<UnityEngine.UI.Text>()?.text;

@@ -5,11 +5,11 @@ using Facebook.Unity;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>One test a job of JOBS.md, through the player's scene and commands.</summary>
 public class JobTests
 {
-    static Transform Find(string name) => GameObject.Find(name)?.transform;
     static int Coins => int.Parse(Play.Text("RemainingHints"));
 
     [Fact]

@@ -6,11 +6,11 @@ using Facebook.Unity;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>The rules and error paths that the jobs rest on.</summary>
 public class RuleTests
 {
-    static Transform Find(string name) => GameObject.Find(name)?.transform;
     static Transform Tile(string name) => Find("GemsParent").Find(name);
     static string LastSound => SoundController.Sound.audiosource.lastPlayed?.name;
 
