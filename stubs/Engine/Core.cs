@@ -78,7 +78,6 @@ namespace UnityEngine
             return c;
         }
         public T GetComponent<T>() => (T)(object)components.FirstOrDefault(c => c is T && !c.destroyed);
-        public Component GetComponent(Type t) => components.FirstOrDefault(c => t.IsInstanceOfType(c) && !c.destroyed);
 
         public static GameObject Find(string name)
         {
@@ -130,7 +129,6 @@ namespace UnityEngine
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
         public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
         public Quaternion rotation { get => new Quaternion { eulerAngles = eulerAngles }; set => eulerAngles = value.eulerAngles; }
-        public Vector3 localEulerAngles { get => eulerAngles; set => eulerAngles = value; }
 
         public Vector3 position
         {
@@ -210,10 +208,8 @@ namespace UnityEngine
             co.Step();
             return co;
         }
-        public void StopAllCoroutines() { foreach (var c in Host.coroutines.Where(c => c.owner == this)) c.done = true; }
         public void Invoke(string method, float delay) => Host.invokes.Add(new Host.Invocation { owner = this, method = method, due = Time.time + delay });
         public void CancelInvoke() => Host.invokes.RemoveAll(i => i.owner == this);
-        public bool IsInvoking(string method) => Host.invokes.Any(i => i.owner == this && i.method == method);
     }
 
     public class YieldInstruction { }
@@ -225,7 +221,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal System.Threading.Tasks.Task task;
-        public bool isDone => task == null || task.IsCompleted;
     }
 
     public class Coroutine : YieldInstruction

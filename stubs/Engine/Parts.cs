@@ -109,7 +109,6 @@ namespace UnityEngine
         public bool isPlaying;
         public void PlayOneShot(AudioClip c) { if (c != null) lastPlayed = c; }
         public void Play() { isPlaying = true; lastPlayed = clip; }
-        public void Stop() => isPlaying = false;
     }
 
     /// <summary>Records what it was asked: particles emitted live one second; a system plays for one second from its first use.</summary>

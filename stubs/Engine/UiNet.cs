@@ -36,7 +36,7 @@ namespace UnityEngine.UI
     public class LayoutGroup : Behaviour { public TextAnchor childAlignment; }
     public class GridLayoutGroup : LayoutGroup { public Vector2 cellSize = new Vector2(100, 100), spacing; }
     public class HorizontalLayoutGroup : LayoutGroup { }
-    public class ScrollRect : Behaviour { public bool horizontal, vertical = true; public RectTransform content; }
+    public class ScrollRect : Behaviour { public bool horizontal; public RectTransform content; }
 }
 
 namespace UnityEngine
@@ -78,7 +78,6 @@ namespace UnityEngine
     {
         internal Task<(byte[] body, string error, long code)> task;
         public WWW(string url) { task = Web.Send(url, null); }
-        public bool isDone => task.IsCompleted;
         public byte[] bytes => task.Result.body;
         public string text => System.Text.Encoding.UTF8.GetString(task.Result.body);
         public string error => task.Result.error;
@@ -88,7 +87,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-    public class DownloadHandler { internal byte[] data = new byte[0]; public string text => System.Text.Encoding.UTF8.GetString(data); }
     public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class UnityWebRequest
@@ -96,14 +94,13 @@ namespace UnityEngine.Networking
         string url; WWWForm form;
         public string error;
         public bool isNetworkError, isHttpError;
-        public DownloadHandler downloadHandler = new DownloadHandler();
         public static UnityWebRequest Post(string uri, WWWForm form) => new UnityWebRequest { url = uri, form = form };
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             var op = new UnityWebRequestAsyncOperation();
             op.task = Web.Send(url, form.Content()).ContinueWith(t =>
             {
-                (downloadHandler.data, error, var code) = t.Result;
+                (_, error, var code) = t.Result;
                 isNetworkError = code == 0; isHttpError = code >= 400;
             });
             return op;
