@@ -74,7 +74,7 @@ public class GameControlScript : MonoBehaviour {
     /// </summary>
     void Start()
     {
-        GameObject.Find("RemainingHints").GetComponent<TMP_Text>().text = REMAINING_HINTS.ToString();
+        ShowCoins();
         if (FIRST_LOAD && DateTime.UtcNow.Date > LAST_LOGIN_DATE_TIME.Date)
         {
             LAST_LOGIN_DATE_TIME = DateTime.UtcNow;
@@ -136,6 +136,7 @@ public class GameControlScript : MonoBehaviour {
     {
         REMAINING_HINTS += how_many;
         ShowCoins();
+        Save();
         GameObject.Find("BonusCollectDialog").transform.localScale = Vector3.zero;
         GameObject.Find("BonusCollectDialogBG").transform.localScale = Vector3.zero;
     }
@@ -144,12 +145,12 @@ public class GameControlScript : MonoBehaviour {
     {
         REMAINING_HINTS -= how_many;
         ShowCoins();
+        Save();
     }
 
     void ShowCoins()
     {
         GameObject.Find("RemainingHints").GetComponent<TMP_Text>().text = REMAINING_HINTS.ToString();
-        Save();
     }
 
     /// <summary>
