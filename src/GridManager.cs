@@ -1355,6 +1355,7 @@ public class GridManager : MonoBehaviour
             // words. The next level is the first entry with a higher seq, in list order.
             if (GameControlScript.instance.CURRENT_LEVEL_STATE[level_name_key].CURRENT_STATE_FOUNDED_WORDS.Count == availableWords.Count)
             {
+                nextWhat = string.Empty;
                 foreach (CLASS_LEVELS cls1 in lvl.levels)
                 {
                     if (cls1.seq > GameControlScript.instance.CURRENT_LEVEL)

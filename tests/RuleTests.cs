@@ -125,14 +125,18 @@ public class RuleTests
     [Fact]
     public void LastLevelLeadsToNoMoreLevels()
     {
-        var p = new Play(Play.SaveAt(26).Replace("}", ",\"CURRENT_LEVEL_STATE\":{\"26\":{\"CURRENT_STATE_FOUNDED_WORDS\":[\"ANT\",\"RAN\",\"RAIN\"]}}}"));
-        p.Open(26);
-        p.Spell("TRAIN");
+        var p = new Play(Play.SaveAt(29).Replace("}", ",\"CURRENT_LEVEL_STATE\":{\"29\":{\"CURRENT_STATE_FOUNDED_WORDS\":[\"LIME\",\"MILE\",\"SLIME\"]},\"30\":{\"CURRENT_STATE_FOUNDED_WORDS\":[\"BAD\",\"BED\",\"BEARD\"]}}}"));
+        p.Open(29);
+        p.Spell("SMILE");
+        p.Do("wait 5", "click btnNextLevel", "wait 2");
+        p.Spell("BREAD");
         p.Do("wait 5");
         Assert.Contains("\"NO_MORE_LEVELS\":true", p.SaveFile);
-        Assert.True(Play.G.dialogs[3].gameObject.activeSelf);
+        Assert.Equal("FIVE LETTERS", Play.Text("Text_Bonus3SubHeading"));
         p.Do("click btnSpin3", "wait 10");
         Assert.True(Play.Active("PackScreen"));
+        p.Do("click ImageCertificate 2");
+        Assert.Equal("Word Builders", Play.Text("TextPack"));
     }
 
     [Fact]
@@ -148,9 +152,9 @@ public class RuleTests
     [Fact]
     public void AnotherAccountAsksBeforeReplacingProgress()
     {
-        ContentServer.scores["2002"] = new Score { level_number = "7", total_coins = "900" };
+        ContentServer.scores["104729385610274"] = new Score { level_number = "7", total_coins = "900" };
         string save = Play.SaveAt(3, coins: 50).Replace("}", ",\"LAST_KNOWN_FB_ID\":\"999999\"}");
-        var p = new Play(save, fbUser: "2002:Bo Day");
+        var p = new Play(save, fbUser: "104729385610274:Bo Day");
         p.Do("click btnSettings", "click btnFBLogin", "click btnSettingsClose", "wait 3");
         Assert.Equal("Level: 7", Play.Text("TextFBLevelReplace"));
         Assert.Equal("Coin: 900", Play.Text("TextFBCoinReplace"));
@@ -158,11 +162,11 @@ public class RuleTests
         Assert.False(FB.IsLoggedIn);
         Assert.Equal(3, Play.G.LAST_LEVEL);
 
-        p = new Play(save, fbUser: "2002:Bo Day");
+        p = new Play(save, fbUser: "104729385610274:Bo Day");
         p.Do("click btnSettings", "click btnFBLogin", "click btnSettingsClose", "wait 3", "click btnReplaceYes", "wait 3");
         Assert.Equal(7, Play.G.LAST_LEVEL);
         Assert.Equal(900, Play.G.REMAINING_HINTS);
-        Assert.Contains("\"LAST_KNOWN_FB_ID\":\"2002\"", p.SaveFile);
+        Assert.Contains("\"LAST_KNOWN_FB_ID\":\"104729385610274\"", p.SaveFile);
     }
 
     [Fact]
