@@ -118,9 +118,9 @@ public static class Scene
         fb.UIFBNotLoggedIn = Obj("FBNotLoggedIn", hb, 540, 300);
         Btn("btnFBHomeLogin", fb.UIFBNotLoggedIn.transform, fb.LogInButton);
         fb.FB_amount_panel = Tmp("FBAmountPanel", fb.UIFBNotLoggedIn.transform, "+500").gameObject;
-        fb.UIFBIsLoggedInShare = Obj("FBShare", hb, 540, 300);
+        fb.UIFBIsLoggedInShare = Obj("FBShare", hb, 540, 300, false);
         Btn("btnShare", fb.UIFBIsLoggedInShare.transform, fb.ShareFacebook);
-        fb.UIFBIsLoggedInLike = Obj("FBLike", hb, 540, 300);
+        fb.UIFBIsLoggedInLike = Obj("FBLike", hb, 540, 300, false);
         Btn("btnLike", fb.UIFBIsLoggedInLike.transform, fb.FB_Like);
         fb.FB_CenterLogin = Obj("FBCenterLogin", hb);
         Btn("btnFBCenterLogin", fb.FB_CenterLogin.transform, fb.LogInButton);

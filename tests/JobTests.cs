@@ -56,8 +56,10 @@ public class JobTests
         Assert.False(rows[1].Find("Header/ImageCertificate").gameObject.activeSelf);
         Assert.Equal("Five Letters", rows[1].Find("Sections/Section2/TextSection").GetComponent<TMPro.TMP_Text>().text);
         Assert.False(rows[1].Find("Sections/Section2/btnSection2").GetComponent<UnityEngine.UI.Button>().interactable);
+        p.Do("click btnPackHome", "wait 2");
+        Assert.Equal(new[] { true, false, false }, new[] { "FBNotLoggedIn", "FBShare", "FBLike" }.Select(Play.Active));
 
-        p.Do("click btnSection1 2");
+        p.Do("click btnPlay", "click btnSection1 2");
         Assert.Equal("11", Find("SectionLevels").GetChild(0).GetChild(0).GetComponent<TMPro.TMP_Text>().text);
         var levels = Find("SectionLevels").Cast<Transform>().Select(b => b.GetComponent<UnityEngine.UI.Button>().interactable).ToList();
         Assert.Equal(new[] { true, true, false, false }, levels.Take(4));
@@ -190,7 +192,7 @@ public class JobTests
         Assert.Equal(10, Coins);
         Assert.False(Play.G.BOUGHT_ADS);
         Assert.Contains("OnPurchaseFailed", log);
-        Assert.Contains("RestorePurchases FAIL. Not supported on this platform", Play.Capture(() => p.Do("click btnRestore")));
+        Assert.Contains("RestorePurchases FAIL. Not supported on this platform", Play.Capture(() => IAPManager.Instance.RestorePurchases()));
         UnityEngine.Purchasing.UnityPurchasing.approvePurchases = true;
         p.Do("click btnBuyCoin1", "wait 3");
         Assert.Equal(250, Coins);
@@ -204,15 +206,15 @@ public class JobTests
         p.Do("click btnSettings", "click btnFBLogin", "click btnSettingsClose", "wait 6");
         Assert.Equal("Ann Lee", Play.G.profileName);
         Assert.NotNull(Play.G.profilePic);
-        Assert.Equal(100, Coins);
+        Assert.Equal(600, Coins);
         Assert.Equal("4", ContentServer.scores["3003"].level_number);
 
         p.Do("click btnLike", "wait 4");
         Assert.Equal("1", ContentServer.scores["3003"].fb_status);
-        Assert.Equal(600, Coins);
+        Assert.Equal(1100, Coins);
         p.Do("click btnShare", "wait 4");
         Assert.Equal("2", ContentServer.scores["3003"].fb_status);
-        Assert.Equal(850, Coins);
+        Assert.Equal(1350, Coins);
         p.Do("click btnInvite");
         Assert.Single(FB.requests);
 
@@ -252,6 +254,7 @@ public class JobTests
         Assert.Equal("1. Kinder Garden", Play.Text("SectionHeading"));
         var buttons = GameObjectSearcher.Instance.actors.Select(a => a.GetComponent<UnityEngine.UI.Button>()).ToList();
         Assert.Equal(new[] { true, true, true, false }, buttons.Take(4).Select(b => b.interactable));
+        Assert.Equal("no active button btnNextSection", p.Do("click btnNextSection"));
         p.Do("click btnMenuNextPage");
         Assert.Equal("2. Class 1", Play.Text("SectionHeading"));
         p.Do("click btnMenuPrevPage", "click btnMenuLevel2");
@@ -266,9 +269,10 @@ public class JobTests
         p = new Play(Play.SaveAt(26).Replace("}", ",\"LEVEL_COMPLETED\":true}"));
         Assert.False(GameObjectSearcher.Instance.actors[25].GetComponent<UnityEngine.UI.Button>().interactable);
         Assert.Equal(Vector3.one, Find("btnNextSection").localScale);
-        p.Do("click btnNextSection");
+        p.Do("click btnMenuNextPage", "click btnMenuPrevPage", "click btnNextSection");
         Assert.True(GameObjectSearcher.Instance.actors[25].GetComponent<UnityEngine.UI.Button>().interactable);
         Assert.True(Find("Page2").gameObject.activeSelf);
+        Assert.Equal("2. Class 1", Play.Text("SectionHeading"));
     }
 
     [Fact]

@@ -13,19 +13,22 @@ namespace TMPro
 
 namespace UnityEngine.UI.Extensions
 {
-    /// <summary>Pages are the children of the content ("Content" under it); UpdateLayout shows _currentPage.</summary>
+    /// <summary>Pages are the children of the content ("Content" under it); UpdateLayout shows _currentPage
+    /// and reports it through onPageChanged when it differs from the page shown before.</summary>
     public class HorizontalScrollSnap : Behaviour
     {
         public int _currentPage;
         public int CurrentPage => _currentPage;
         public Action onPageChanged;
+        int shown = -1;
         Transform Content => transform.Find("Content") ?? transform;
         public void UpdateLayout()
         {
             for (int i = 0; i < Content.childCount; i++) Content.GetChild(i).gameObject.SetActive(i == _currentPage);
+            if (shown != _currentPage) { shown = _currentPage; onPageChanged?.Invoke(); }
         }
-        public void NextScreen() { if (_currentPage < Content.childCount - 1) { _currentPage++; UpdateLayout(); onPageChanged?.Invoke(); } }
-        public void PreviousScreen() { if (_currentPage > 0) { _currentPage--; UpdateLayout(); onPageChanged?.Invoke(); } }
+        public void NextScreen() { if (_currentPage < Content.childCount - 1) { _currentPage++; UpdateLayout(); } }
+        public void PreviousScreen() { if (_currentPage > 0) { _currentPage--; UpdateLayout(); } }
     }
 
     public class TableLayoutGroup : LayoutGroup

@@ -56,7 +56,7 @@ namespace GameServer
 
             app.MapGet("/sdata/get_score.php", (string user_id) =>
             {
-                lock (scores) return Results.Json(scores.TryGetValue(user_id ?? "", out var s) ? new[] { s } : new Score[0], new JsonSerializerOptions { IncludeFields = true });
+                lock (scores) return scores.TryGetValue(user_id ?? "", out var s) ? Results.Json(new[] { s }, new JsonSerializerOptions { IncludeFields = true }) : Results.Text("[]\n", "application/json");
             });
             app.MapPost("/sdata/set_score.php", (HttpRequest r) =>
             {
