@@ -66,7 +66,8 @@ public class Play
     }
 
     public static string Letter(Transform tile) => tile.GetChild(0).tag == "Black" ? "*" : tile.GetChild(0).GetComponent<SpriteRenderer>().sprite.name;
-    static List<Transform> Tiles => GameObject.Find("GemsParent").transform.Cast<Transform>().Where(t => t.tag != "TopGem").ToList();
+    /// <summary>The board's playable tiles.</summary>
+    public static List<Transform> Tiles => GameObject.Find("GemsParent").transform.Cast<Transform>().Where(t => t.tag != "TopGem").ToList();
 
     /// <summary>Tile names along adjacent tiles that spell the word, or null.</summary>
     public static string[] PathOf(string word)

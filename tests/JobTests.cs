@@ -71,7 +71,7 @@ public class JobTests
         var p = new Play(Play.SaveAt(2));
         p.Open(2);
         Assert.Equal("Level 2", Play.Text("TextLevel"));
-        Assert.Equal(12, Find("GemsParent").Cast<Transform>().Count(t => t.tag != "TopGem"));
+        Assert.Equal(12, Tiles.Count);
         Assert.Equal(new[] { "DOG", "GOD" }, Find("TopMiddle").Cast<Transform>().Select(t => t.name));
         var path = Play.PathOf("DOG") ?? new string[0];
         var before = path.Select(n => Find("GemsParent").Find(n)).ToList();
@@ -107,7 +107,7 @@ public class JobTests
         Assert.False(GridManager.Instance.isSingleHammerActive);
 
         string letter = Play.Letter(gems.Find("2,1"));
-        var same = gems.Cast<Transform>().Where(t => t.tag != "TopGem" && Play.Letter(t) == letter).ToList();
+        var same = Tiles.Where(t => Play.Letter(t) == letter).ToList();
         p.Do("click btnMultipleHammer", "tap 2,1");
         Assert.All(same, t => Assert.True(t == null));
 
@@ -115,11 +115,11 @@ public class JobTests
         Assert.Equal("*", Play.Letter(gems.Find("3,1")));
         p.Do("click btnWildCard");
 
-        var positions = gems.Cast<Transform>().Where(t => t.tag != "TopGem").ToDictionary(t => t, t => t.position);
+        var positions = Tiles.ToDictionary(t => t, t => t.position);
         p.Do("click btnSuffle", "wait 1");
         Assert.Contains(positions, kv => kv.Key.position != kv.Value);
 
-        var old = gems.Cast<Transform>().Where(t => t.tag != "TopGem").ToList();
+        var old = Tiles;
         p.Do("click btnMore");
         Assert.True(Play.Active("MoreButtonsPanel"));
         p.Do("click btnReplace", "click btnCandy", "click btnLess", "wait 1");
@@ -140,7 +140,7 @@ public class JobTests
         p.Open(2);
         p.Spell("GOD");
         p.Do("wait 3");
-        Assert.All(Find("GemsParent").Cast<Transform>().Where(t => t.tag != "TopGem"), t => Assert.True(t.GetChild(2).GetChild(0).gameObject.activeSelf));
+        Assert.All(Tiles, t => Assert.True(t.GetChild(2).GetChild(0).gameObject.activeSelf));
         Assert.Equal(Vector3.one, Find("FortuneWheelPanel").localScale);
         p.Do("click btnSpinWheel", "wait 20");
         Assert.True(Coins > 0);
