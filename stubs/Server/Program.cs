@@ -20,6 +20,7 @@ namespace GameServer
     {
         public static Dictionary<string, Score> scores = new Dictionary<string, Score>();
         public static int installs;
+        static readonly JsonSerializerOptions withFields = new JsonSerializerOptions { IncludeFields = true };
 
         public static void Main(string[] args)
         {
@@ -35,7 +36,7 @@ namespace GameServer
             lock (scores)
             {
                 scores.Clear(); installs = 0;
-                foreach (var s in data["scores"].AsObject()) scores[s.Key] = s.Value.Deserialize<Score>(new JsonSerializerOptions { IncludeFields = true });
+                foreach (var s in data["scores"].AsObject()) scores[s.Key] = s.Value.Deserialize<Score>(withFields);
             }
             var builder = WebApplication.CreateBuilder();
             builder.Logging.ClearProviders();
@@ -56,7 +57,7 @@ namespace GameServer
 
             app.MapGet("/sdata/get_score.php", (string user_id) =>
             {
-                lock (scores) return scores.TryGetValue(user_id ?? "", out var s) ? Results.Json(new[] { s }, new JsonSerializerOptions { IncludeFields = true }) : Results.Text("[]\n", "application/json");
+                lock (scores) return scores.TryGetValue(user_id ?? "", out var s) ? Results.Json(new[] { s }, withFields) : Results.Text("[]\n", "application/json");
             });
             app.MapPost("/sdata/set_score.php", (HttpRequest r) =>
             {
