@@ -37,7 +37,6 @@ public class DictionaryManager : MonoBehaviour {
 
     public void OpenDictionary(string dictWord) {
         print(dictWord);
-        dictWord = "car";
         _CANVAS_SCALE = GameObject.Find("Canvas").gameObject.transform.localScale;
         mainDictWord.GetComponent<Text>().text = dictWord;
         MY_DICT myDict = Resources.Load<MY_DICT>("Dictionary/" + dictWord);

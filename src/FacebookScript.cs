@@ -47,7 +47,7 @@ public class FacebookScript : MonoBehaviour
             if (_instance == null)
             {
                 GameObject go = new GameObject("_FACEBOOK_MANAGER_");
-                go.AddComponent<FacebookScript>();
+                _instance = go.AddComponent<FacebookScript>();
             }
             return _instance;
         }
@@ -308,7 +308,6 @@ public class FacebookScript : MonoBehaviour
         {
             fb_like_called = false;
             StartCoroutine(Update_FB_status(1));
-            PlayerPrefs.SetInt("FB_LIKED", 1);
         }
     }
     public void ShareFacebook()
@@ -500,6 +499,7 @@ public class FacebookScript : MonoBehaviour
                     UIFBNotLoggedIn.SetActive(true);
                 }
                 UIFBIsLoggedInLike.SetActive(false);
+                PlayerPrefs.SetInt("FB_LIKED", 1);
                 GameControlScript.instance.RewardCoinsDialog(500);
             }
             else if (status == 2)

@@ -213,7 +213,7 @@ public class FortuneWheelManager : MonoBehaviour
         }
 
         // Generate random number weighted by the sectors' probabilities
-        double randomFloat = UnityEngine.Random.Range(1, Sectors.Sum(sector => sector.Probability));
+        double randomFloat = UnityEngine.Random.Range(1, Sectors.Sum(sector => sector.Probability) + 1);
 
         int _rewardPercent = 0;
 

@@ -1739,16 +1739,16 @@ public class GridManager : MonoBehaviour
         ind = 0;
         f_count = 0;
         naighbour_words = new Dictionary<string, List<string>>();
-        addSub_odd.Add("2,0");
-        addSub_odd.Add("-2,0");
+        addSub_odd.Add("0,1");
+        addSub_odd.Add("0,-1");
         addSub_odd.Add("1,0");
         addSub_odd.Add("-1,0");
-        addSub_odd.Add("-1,-1");
-        addSub_odd.Add("1,-1");
-        addSub_even.Add("2,0");
-        addSub_even.Add("-2,0");
-        addSub_even.Add("-1,1");
-        addSub_even.Add("1,1");
+        addSub_odd.Add("-1,1");
+        addSub_odd.Add("1,1");
+        addSub_even.Add("0,1");
+        addSub_even.Add("0,-1");
+        addSub_even.Add("-1,-1");
+        addSub_even.Add("1,-1");
         addSub_even.Add("-1,0");
         addSub_even.Add("1,0");
         foreach (Transform item in gemsParent.transform)
@@ -1771,9 +1771,10 @@ public class GridManager : MonoBehaviour
     int ind = 0;
     int f_count = 0;
     /// <summary>
-    /// Depth-first step. It tries each neighbour that holds the next letter and recurses. On a dead
-    /// end it drops the last tile from tuTiles. ind tracks how many letters have been matched, and
-    /// 0 means stop.
+    /// Depth-first step. It tries each neighbour that holds the next letter and recurses, and
+    /// returns true once the whole word is matched. When no neighbour leads to the whole word it
+    /// drops its own tile from tuTiles and returns false. ind tracks how many letters have been
+    /// matched, and 0 means stop.
     /// </summary>
     bool IsNeighbousExixts(Transform t, string final_WordToFind, string c)
     {
@@ -1790,7 +1791,6 @@ public class GridManager : MonoBehaviour
         {
             addSub = addSub_odd;
         }
-        bool isFound = false;
         foreach (string item in addSub)
         {
             string[] _valArr = item.Split(',');
@@ -1804,7 +1804,6 @@ public class GridManager : MonoBehaviour
                 }
                 if (childT.GetChild(0).GetComponent<SpriteRenderer>().sprite.name == c)
                 {
-                    isFound = true;
                     tuTiles.Add(childT.name);
                     string _check_string = string.Empty;
                     for (int i = 0; i < tuTiles.Count; i++)
@@ -1823,18 +1822,15 @@ public class GridManager : MonoBehaviour
                         ind = 0;
                         return true;
                     }
-                    if (final_WordToFind.Length > ind)
+                    if (final_WordToFind.Length > ind && IsNeighbousExixts(childT, final_WordToFind, final_WordToFind[ind].ToString()))
                     {
-                        IsNeighbousExixts(childT, final_WordToFind, final_WordToFind[ind].ToString());
+                        return true;
                     }
                 }
             }
         }
-        if (!isFound)
-        {
-            ind--;
-            tuTiles.RemoveAt(tuTiles.Count - 1);
-        }
+        ind--;
+        tuTiles.RemoveAt(tuTiles.Count - 1);
         return false;
     }
 

@@ -461,7 +461,7 @@ public class WordsPanelManager : MonoBehaviour {
             winText.DOKill();
             winText.localScale = Vector3.zero;
             winText.GetChild(0).GetComponent<TMP_Text>().text = popupWords[Random.Range(0, popupWords.Count)];
-            winText.GetComponent<Image>().DOFade(255f, 0f);
+            winText.GetComponent<Image>().DOFade(1f, 0f);
             winText.DOScale(new Vector3(1f, 1f, 1f), 0.5f).SetEase(Ease.OutBack).OnComplete(() =>
            {
                winText.GetComponent<Image>().DOFade(0f, 0.5f).SetDelay(0.5f).OnComplete(() =>

@@ -234,6 +234,9 @@ public class JobTests
             Assert.Contains("\"" + text + "\"", shown);
         p.Do("click btnDictionaryClose");
         Assert.Equal(0, Find("ParentDictionary").childCount);
+        Resources.cache["Dictionary/auto"] = Resources.Load<MY_DICT>("Dictionary/car");
+        Find("GameControl").GetComponent<DictionaryManager>().OpenDictionary("auto");
+        Assert.Equal("auto", Text("MainDictWord"));
     }
 
     [Fact]
