@@ -234,13 +234,13 @@ public class FacebookScript : MonoBehaviour
         string name;
         if (Utilities.TryGetValue(result.ResultDictionary, "first_name", out name))
         {
-            GameControlScript.instance.profileName += name.ToString();
+            GameControlScript.instance.profileName += name;
         }
 
         string lname;
         if (Utilities.TryGetValue(result.ResultDictionary, "last_name", out lname))
         {
-            GameControlScript.instance.profileName += " " + lname.ToString();
+            GameControlScript.instance.profileName += " " + lname;
         }
     }
 

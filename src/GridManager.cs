@@ -572,11 +572,8 @@ public class GridManager : MonoBehaviour
         }
         allPositions = new Dictionary<string, Vector3>();
 
-        float px = 0.0f;
-        float py = 0.0f;
-
-        px = -0.55f;
-        py = 0f;
+        float px = -0.55f;
+        float py = 0f;
 
         // Columns are spaced at 0.8 of a tile's width (width minus width/5), so neighbouring
         // columns overlap. Even columns are shifted down by half a tile, which gives the staggered
@@ -607,7 +604,7 @@ public class GridManager : MonoBehaviour
             for (int j = 0; j < row; j++)
             {
                 Vector3 v = new Vector3(px, py, 0f);
-                GameObject g = (GameObject)Instantiate(gem, v, Quaternion.identity);
+                GameObject g = Instantiate(gem, v, Quaternion.identity);
                 g.transform.parent = gemsParent.transform;
                 // A random letter from the level's letter set. The subtraction of 65 maps 'A' to
                 // sprite 0, so the level letters must be upper-case A–Z.
@@ -627,7 +624,7 @@ public class GridManager : MonoBehaviour
                 }
                 else
                 {
-                    GameObject bg = (GameObject)Instantiate(blankGem, v, Quaternion.identity);
+                    GameObject bg = Instantiate(blankGem, v, Quaternion.identity);
                     bg.transform.SetParent(blankGemsParent.transform);
                 }
                 py += gem.GetComponent<Renderer>().bounds.size.y;
@@ -974,8 +971,7 @@ public class GridManager : MonoBehaviour
             // still present belongs to a refilled tile or to an unmatched selection.
             for (int i = 0; i < affectedCols.Count; i++)
             {
-                List<int> _tmpList = new List<int>();
-                _tmpList = affectedColCells[affectedCols[i]];
+                List<int> _tmpList = affectedColCells[affectedCols[i]];
                 _tmpList.Sort();
                 string _x = affectedCols[i].ToString();
                 for (int j = 0; j < _tmpList.Count; j++)
@@ -1257,8 +1253,7 @@ public class GridManager : MonoBehaviour
         {
             for (int i = 0; i < affectedCols.Count; i++)
             {
-                List<int> _tmpList = new List<int>();
-                _tmpList = affectedColCells[affectedCols[i]];
+                List<int> _tmpList = affectedColCells[affectedCols[i]];
                 _tmpList.Sort();
                 string _x = affectedCols[i].ToString();
                 for (int j = 0; j < _tmpList.Count; j++)
@@ -1337,8 +1332,7 @@ public class GridManager : MonoBehaviour
             WordsPanelManager.Instance.TypingPanelAnimation(wordToFind, Color.red);
             for (int i = 0; i < affectedCols.Count; i++)
             {
-                List<int> _tmpList = new List<int>();
-                _tmpList = affectedColCells[affectedCols[i]];
+                List<int> _tmpList = affectedColCells[affectedCols[i]];
                 _tmpList.Sort();
                 string _x = affectedCols[i].ToString();
                 for (int j = 0; j < _tmpList.Count; j++)
@@ -1496,8 +1490,7 @@ public class GridManager : MonoBehaviour
                     wordToFind = wordToFind.Substring(0, wordToFind.Length - 1);
                 }
                 string[] _val = GameObject.Find(currentWords[currentWords.Count - 1]).name.Split(',');
-                List<int> _tmpList = new List<int>();
-                _tmpList = affectedColCells[int.Parse(_val[0])];
+                List<int> _tmpList = affectedColCells[int.Parse(_val[0])];
                 _tmpList.Remove(int.Parse(_val[1]));
                 if (_tmpList.Count == 0)
                 {
@@ -1523,7 +1516,7 @@ public class GridManager : MonoBehaviour
 
             GameObject _go = Instantiate(UI_Typing_Button);
             _go.transform.localScale = GameObject.Find("Canvas").transform.localScale;
-            _go.transform.GetChild(0).GetComponent<Image>().sprite = _sprite_128[hitObject.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite.name.ToString()[0] - 65];
+            _go.transform.GetChild(0).GetComponent<Image>().sprite = _sprite_128[hitObject.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite.name[0] - 65];
             _go.transform.SetParent(GameObject.Find("Typing").transform);
             string[] _val = hitObject.name.Split(',');
             if (!affectedCols.Contains(int.Parse(_val[0])))
@@ -1797,7 +1790,7 @@ public class GridManager : MonoBehaviour
             string _n = string.Concat(int.Parse(_tmpArr[0]) + int.Parse(_valArr[0]), ",", int.Parse(_tmpArr[1]) + int.Parse(_valArr[1]));
             if (gemsParent.transform.Find(_n))
             {
-                Transform childT = gemsParent.transform.Find(_n).transform;
+                Transform childT = gemsParent.transform.Find(_n);
                 if (childT.tag == "TopGem" || tuTiles.Contains(_n) || uTiles.Contains(_n))
                 {
                     continue;

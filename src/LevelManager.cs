@@ -171,7 +171,7 @@ public class LevelManager : MonoBehaviour {
                 string d = new string(x.OrderBy(c => c).ToArray());
                 foreach (char c in d)
                 {
-                    GameObject UI_Typing_Obj = Instantiate(UI_Typing_Button) as GameObject;
+                    GameObject UI_Typing_Obj = Instantiate(UI_Typing_Button);
                     UI_Typing_Obj.transform.localScale = GameObject.Find("Canvas").transform.localScale;
                     UI_Typing_Obj.transform.GetChild(0).GetComponent<Text>().text = c.ToString();
                     UI_Typing_Obj.transform.SetParent(wordPanel);

@@ -78,13 +78,13 @@ public class MoveHandle : MonoBehaviour
         slot2.transform.DOLocalMove(new Vector3(0, 1612, 0), 0);
         slot3.transform.DOLocalMove(new Vector3(-105, 1612, 0), 0);
 
-        for (float i = 0; i < 20; i++)
+        for (int i = 0; i < 20; i++)
         {
             int n1 = UnityEngine.Random.Range(0, 10);
             int n2 = UnityEngine.Random.Range(0, 10);
             int n3 = UnityEngine.Random.Range(0, 10);
 
-            if ((int)i == 19)
+            if (i == 19)
             {
                 n1 = 7;
                 n2 = 7;
@@ -93,7 +93,7 @@ public class MoveHandle : MonoBehaviour
 
             // Row 0 carries the payout digits. Tens are 4–9 and units 0–9. Hundreds are 4–9 on the
             // welcome bonus and come from GetLastRandom otherwise.
-            if ((int)i == 0)
+            if (i == 0)
             {
                 n2 = UnityEngine.Random.Range(4, 10);
 
