@@ -213,7 +213,7 @@ public class FortuneWheelManager : MonoBehaviour
         }
 
         // Generate random number weighted by the sectors' probabilities
-        double randomFloat = UnityEngine.Random.Range(1, Sectors.Sum(sector => sector.Probability) + 1);
+        int randomNumber = UnityEngine.Random.Range(1, Sectors.Sum(sector => sector.Probability) + 1);
 
         int _rewardPercent = 0;
 
@@ -226,7 +226,7 @@ public class FortuneWheelManager : MonoBehaviour
         {
             _rewardPercent += Sectors[i].Probability;
 
-            if (randomFloat <= _rewardPercent)
+            if (randomNumber <= _rewardPercent)
             {
                 _rewardAngle = sectorsAngles[i];
                 _finalSector = Sectors[i];
