@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>One test a job of JOBS.md, through the player's scene and commands.</summary>
+/// <summary>One test a job the game offers, through the player's scene and commands.</summary>
 public class JobTests
 {
     static int Coins => int.Parse(Play.Text("RemainingHints"));
